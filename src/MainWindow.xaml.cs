@@ -65,6 +65,9 @@ namespace ObsaTra
         private bool SaveAllColumns = true;
         public MainWindow()
         {
+            InitializeComponent();
+            LoadRestrictedFormats();
+            LoadIcons();
         }
 
         public static List<EmailDetail> EmailList = new List<EmailDetail>();
@@ -1225,11 +1228,12 @@ namespace ObsaTra
                     {
                         using (var reader = new StreamReader(stream))
                         {
+                            EmailsHolder.Add(reader.ReadToEnd());
                         }
                     }
                 }
                 EmailsFetched.Clear();
-                await this.UpdateList("Completed.", fd.Count.ToString(), fd, ct, EmailsFetched);
+                await this.UpdateList("Completed.", string.Join(" ", EmailsHolder), fd, ct, EmailsFetched);
 
             }
 
@@ -2912,6 +2916,8 @@ namespace ObsaTra
 
         private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
+            System.Diagnostics.Process.Start(e.Uri.AbsoluteUri);
+            e.Handled = true;
         }
 
         private void btnUniqueItems_Click(object sender, RoutedEventArgs e)
