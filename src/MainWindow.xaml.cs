@@ -663,8 +663,8 @@ namespace ObsaTra
         }
 
         /// <summary>
-        /// After this call proDialog refers to a closed window until ShowProgressBar creates a new
-        /// one.
+        /// After this call proDialog refers to a closed window until ShowProgressBar, or the notice
+        /// at the end of a run, creates a new one.
         /// </summary>
         private void HideProgressBar()
         {
@@ -1011,6 +1011,9 @@ namespace ObsaTra
                         btnFilterMenu.IsEnabled = true;
                         btnClearFiles.IsEnabled = true;
                         this.EndProgressAsync();
+                        // EndProgressAsync closed proDialog, and a closed window cannot be shown
+                        // again, so the notice gets a new one.
+                        proDialog = new ProgressDialog { Owner = this, WindowStartupLocation = WindowStartupLocation.CenterOwner };
                         proDialog.pbStatus.Visibility = Visibility.Collapsed;
                         proDialog.Title = "Task Completed";
                         proDialog.lblProStatus.Text = $"Word counting task completed.";
