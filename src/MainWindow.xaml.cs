@@ -663,8 +663,8 @@ namespace ObsaTra
         }
 
         /// <summary>
-        /// After this call proDialog refers to a closed window until ShowProgressBar, or the notice
-        /// at the end of a run, creates a new one.
+        /// Closes the dialog and puts a new, hidden one in proDialog, since WPF cannot show a
+        /// closed window again and later saves show proDialog.
         /// </summary>
         private void HideProgressBar()
         {
@@ -672,13 +672,14 @@ namespace ObsaTra
             {
                 Stop_Watch.Stop();
                 proDialog.Close();
+                proDialog = new ProgressDialog { Owner = this, WindowStartupLocation = WindowStartupLocation.CenterOwner };
                 pbCalculationProgress.Visibility = Visibility.Collapsed;
             });
         }
 
         /// <summary>
         /// Sets up the run state and a new progress dialog. The dialog is recreated every time
-        /// because HideProgressBar closes the old one, and WPF cannot show a closed window again.
+        /// because the old one may have been closed, and WPF cannot show a closed window again.
         /// The stopwatch restarts from zero and the timer ticks once a second.
         /// </summary>
         private void ShowProgressBar()
@@ -689,8 +690,8 @@ namespace ObsaTra
                 TaskCancellingOrPausing = false;
                 stopProcess = false;
                 Stop_Watch.Restart();
+                timer?.Stop();
                 timer = new DispatcherTimer() { Interval = new TimeSpan(0, 0, 1) };
-                timer.Stop();
                 timer.Tick += Timer_Tick;
                 timer.Start();
                 Stop_Watch.Start();
@@ -1126,7 +1127,7 @@ namespace ObsaTra
                 string filePath = fd.FilePath.ToString();
                 CurrentFilePath = filePath;
 
-                if (filePath.EndsWith(".doc") || filePath.EndsWith(".docx") || filePath.EndsWith(".docm") || filePath.EndsWith(".dot") || filePath.EndsWith(".dotx"))
+                if (filePath.EndsWith(".doc") || filePath.EndsWith(".docx") || filePath.EndsWith(".docm") || filePath.EndsWith(".dot") || filePath.EndsWith(".dotx") || filePath.EndsWith(".dotm"))
                 {
                     try
                     {
@@ -1159,10 +1160,14 @@ namespace ObsaTra
                             }
                             await GetDataFromDocWithWord(filePath, fd, ct, true);
                         }
+                        else
+                        {
+                            throw;
+                        }
                     }
                     return;
                 }
-                else if (filePath.EndsWith(".xlsx") || filePath.EndsWith(".xls") || filePath.EndsWith(".xlsb") || filePath.EndsWith(".xltx") || filePath.EndsWith(".xlt"))
+                else if (filePath.EndsWith(".xlsx") || filePath.EndsWith(".xls") || filePath.EndsWith(".xlsb") || filePath.EndsWith(".xltx") || filePath.EndsWith(".xlt") || filePath.EndsWith(".xlsm"))
                 {
                     try
                     {
@@ -1190,6 +1195,10 @@ namespace ObsaTra
                                 return;
                             }
                             await GetDataFromXlsWithExcel(filePath, fd, ct, true);
+                        }
+                        else
+                        {
+                            throw;
                         }
                     }
                     return;
@@ -1463,33 +1472,33 @@ namespace ObsaTra
             }
             catch { }
 
-            if (openwithpasscode)
-            {
-                foreach (var pcode in passcodes)
-                {
-                    try
-                    {
-                        // The first password that opens the document ends the loop. The last
-                        // failure message is kept for the error status.
-                        doc = app.Documents.Open(filepath, false, true, false, pcode);
-                    }
-                    catch (Exception RT)
-                    {
-                        msg = RT.Message.ToString();
-                    }
-                    if (doc != null)
-                    {
-                        break;
-                    }
-                }
-            }
-            else
-            {
-                doc = app.Documents.Open(filepath, false, true);
-            }
-
             try
             {
+                if (openwithpasscode)
+                {
+                    foreach (var pcode in passcodes)
+                    {
+                        try
+                        {
+                            // The first password that opens the document ends the loop. The last
+                            // failure message is kept for the error status.
+                            doc = app.Documents.Open(filepath, false, true, false, pcode);
+                        }
+                        catch (Exception RT)
+                        {
+                            msg = RT.Message.ToString();
+                        }
+                        if (doc != null)
+                        {
+                            break;
+                        }
+                    }
+                }
+                else
+                {
+                    doc = app.Documents.Open(filepath, false, true);
+                }
+
                 if (doc != null)
                 {
                     // wdFormatDOSText writes plain text, so GetDataFromAllFile can read the copy
@@ -1516,9 +1525,9 @@ namespace ObsaTra
                     doc.Close(ref misValue, ref misValue, ref misValue);
                     Marshal.ReleaseComObject(doc);
                     doc = null;
-                    app.Quit(false, Type.Missing, Type.Missing);
-                    app = null;
                 }
+                app.Quit(false, Type.Missing, Type.Missing);
+                app = null;
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
             }
@@ -1888,7 +1897,7 @@ namespace ObsaTra
                     if (stopProcess) break;
                     // Paths are compared exactly and case-sensitively, so "C:\A.txt" and
                     // "c:\a.txt" are listed as two files.
-                    if (!FileList.Any(item => item.FilePath.Equals(fn)) && !fn.StartsWith("~$"))
+                    if (!FileList.Any(item => item.FilePath.Equals(fn)) && !Path.GetFileName(fn).StartsWith("~$"))
                     {
                         FileDetail fd = new FileDetail();
                         try
@@ -1920,6 +1929,8 @@ namespace ObsaTra
                     proDialog.pbStatus.Visibility = Visibility.Hidden;
                     HideProgressBar();
                     BtnStartOnStopOff();
+                    // Skipped lock files can leave the list empty; the run flag still has to clear.
+                    IsProcessing = false;
                     if (FileList.Count.Equals(0)) return;
                     btnClearFilesMenu.IsEnabled = true;
                     FileFilterApplied = false;
@@ -2488,15 +2499,15 @@ namespace ObsaTra
 
         /// <summary>
         /// The columns depend on Save All Columns and on the extract command. An unregistered
-        /// install writes nothing.
+        /// install writes nothing. A failed write is shown, and false tells the caller so.
         /// </summary>
-        private void SaveToXLS(List<EmailDetail> lst, string filePath)
+        private bool SaveToXLS(List<EmailDetail> lst, string filePath)
         {
             try
             {
                 if (!Properties.Settings.Default.Registered)
                 {
-                    return;
+                    return false;
                 }
                 if (!this.SaveAllColumns)
                 {
@@ -2523,20 +2534,25 @@ namespace ObsaTra
                     File.WriteAllBytes(filePath, bytes);
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Fun.Alert("Saving Result ...", "Error : " + ex.Message.ToString(), "OK").ShowDialog();
+                return false;
+            }
+            return true;
         }
 
         /// <summary>
         /// Writes only the Words, Lines and Pages columns, with no file names. An unregistered
-        /// install writes nothing.
+        /// install writes nothing. A failed write is shown, and false tells the caller so.
         /// </summary>
-        private void SaveToCsv(List<FileDetail> lst, string filePath)
+        private bool SaveToCsv(List<FileDetail> lst, string filePath)
         {
             try
             {
                 if (!Properties.Settings.Default.Registered)
                 {
-                    return;
+                    return false;
                 }
                 var csv = new CsvFileDescription();
                 var cc = new CsvContext();
@@ -2547,7 +2563,12 @@ namespace ObsaTra
                            select new { Words, Lines, Pages };
                 cc.Write(data, filePath, csv);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Fun.Alert("Saving Result ...", "Error : " + ex.Message.ToString(), "OK").ShowDialog();
+                return false;
+            }
+            return true;
         }
 
         private void BtnSaveTxt_Click(object sender, RoutedEventArgs e)
@@ -2558,7 +2579,7 @@ namespace ObsaTra
                 return;
             }
 
-            SaveTxtNow(false);
+            SaveTxtNow(true);
         }
 
         /// <summary>
@@ -2585,15 +2606,17 @@ namespace ObsaTra
                 OpenProDialog = true;
                 UpdateProgress("Saving data list...", "Please wait...");
                 string filename = dialog.FileName;
+                bool saved = false;
                 if (list)
                 {
-                    SaveToCsv(FileList, filename);
+                    saved = SaveToCsv(FileList, filename);
                 }
                 AppsVariables.SavedFileName = filename;
                 try
                 {
                     MainWindow.OpenProDialog = false;
                     proDialog.Visibility = Visibility.Hidden;
+                    if (!saved) return;
                     var win = Fun.Alert("File Saved!", "Data saved successfully. Press 'Yes' to open file.", "YES");
                     if (win.ShowDialog().Value)
                     {
@@ -2624,12 +2647,13 @@ namespace ObsaTra
                 MainWindow.OpenProDialog = true;
                 UpdateProgress("Saving data list...", "Please wait...");
                 string filename = dialog.FileName;
-                SaveToCsv(FileList, filename);
+                bool saved = SaveToCsv(FileList, filename);
                 AppsVariables.SavedFileName = filename;
                 try
                 {
                     MainWindow.OpenProDialog = false;
                     proDialog.Visibility = Visibility.Hidden;
+                    if (!saved) return;
                     var win = Fun.Alert("File Saved!", "Data saved successfully. Press 'Yes' to open file.", "YES");
                     if (win.ShowDialog().Value)
                     {
@@ -2676,12 +2700,13 @@ namespace ObsaTra
                 MainWindow.OpenProDialog = true;
                 UpdateProgress("Saving data list...", "Please wait...");
                 string filename = dialog.FileName;
-                SaveToXLS(EmailList, filename);
+                bool saved = SaveToXLS(EmailList, filename);
                 AppsVariables.SavedFileName = filename;
                 try
                 {
                     MainWindow.OpenProDialog = false;
                     proDialog.Visibility = Visibility.Hidden;
+                    if (!saved) return;
                     var win = Fun.Alert("File Saved!", "Data saved successfully. Press 'Yes' to open file.", "YES");
                     if (win.ShowDialog().Value)
                     {
