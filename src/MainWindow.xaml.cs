@@ -880,8 +880,8 @@ namespace ObsaTra
         }
 
         /// <summary>
-        /// Restores the controls and closes the progress dialog. It then closes every other window,
-        /// including an open summary, before opening a new FileStatsDialog.
+        /// Restores the controls and closes the progress dialog. It then closes every other window
+        /// but the new proDialog, including an open summary, before opening a new FileStatsDialog.
         /// </summary>
         private void EndProgressAsync()
         {
@@ -893,7 +893,7 @@ namespace ObsaTra
             updateAmount.IsEnabled = true;
             foreach (Window win in Application.Current.Windows)
             {
-                if (win != this)
+                if (win != this && win != proDialog)
                 {
                     win.Close();
                 }
@@ -1012,9 +1012,6 @@ namespace ObsaTra
                         btnFilterMenu.IsEnabled = true;
                         btnClearFiles.IsEnabled = true;
                         this.EndProgressAsync();
-                        // EndProgressAsync closed proDialog, and a closed window cannot be shown
-                        // again, so the notice gets a new one.
-                        proDialog = new ProgressDialog { Owner = this, WindowStartupLocation = WindowStartupLocation.CenterOwner };
                         proDialog.pbStatus.Visibility = Visibility.Collapsed;
                         proDialog.Title = "Task Completed";
                         proDialog.lblProStatus.Text = $"Word counting task completed.";
@@ -1623,7 +1620,7 @@ namespace ObsaTra
 
                     foreach (Window win in Application.Current.Windows)
                     {
-                        if (win != this)
+                        if (win != this && win != proDialog)
                         {
                             win.Close();
                         }
@@ -3269,7 +3266,7 @@ namespace ObsaTra
             Properties.Settings.Default.Save();
             foreach (Window win in Application.Current.Windows)
             {
-                if (win != this)
+                if (win != this && win != proDialog)
                 {
                     win.Close();
                 }
