@@ -44,7 +44,7 @@ namespace ObsaTra
     public partial class MainWindow : Window
     {
         List<string> EmailsFetched = new List<string>();
-        List<string> EmailsHolder = new List<string>();
+        List<string> TextHolder = new List<string>();
         /// <summary>
         /// Auto-save and temp folder under roaming AppData; AutoSaveDirTxt below is built the same
         /// way.
@@ -253,9 +253,9 @@ namespace ObsaTra
             AppsVariables.lstRestricted1.Add(".xcf");
         }
 
-        public Response<object> licenseInfo { get; set; }
+        public Response<object> licenseResponse { get; set; }
 
-        public ObsaTra.Models.LicenseInfo li { get; set; }
+        public LicenseInfo licenseInfo { get; set; }
 
         /// <summary>
         /// Posts the login and machine details to the primary server, then once to the fallback
@@ -265,7 +265,7 @@ namespace ObsaTra
         /// </summary>
         private async Task AppVerification()
         {
-            this.licenseInfo = null;
+            this.licenseResponse = null;
             var lId = Properties.Settings.Default.MachineId;
             if (string.IsNullOrEmpty(lId))
             {
@@ -289,24 +289,24 @@ namespace ObsaTra
 
             await this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                this.li = resp.LicenseInfo;
+                this.licenseInfo = resp.LicenseInfo;
 
-                if (this.li != null)
+                if (this.licenseInfo != null)
                 {
-                    Properties.Settings.Default.LicenseStatus = this.li.LicenseStatus;
-                    Properties.Settings.Default.Registered = this.li.Registered;
+                    Properties.Settings.Default.LicenseStatus = this.licenseInfo.LicenseStatus;
+                    Properties.Settings.Default.Registered = this.licenseInfo.Registered;
                     // AppRegistered is cleared first and set to 1 only for a registered license,
                     // so a lapsed registration resets it.
                     Properties.Settings.Default.AppRegistered = 0;
-                    if (this.li.Registered)
+                    if (this.licenseInfo.Registered)
                     {
-                        Properties.Settings.Default.AppVariant = this.li.AppVariant;
+                        Properties.Settings.Default.AppVariant = this.licenseInfo.AppVariant;
                         Properties.Settings.Default.AppRegistered = 1;
-                        Properties.Settings.Default.KeyId = this.li.KeyId;
+                        Properties.Settings.Default.KeyId = this.licenseInfo.KeyId;
                     }
                     Properties.Settings.Default.Save();
-                    AppsVariables.Update_Message = this.li.UpdateMsg;
-                    AppsVariables.Custom_Message = this.li.CustomMsg;
+                    AppsVariables.Update_Message = this.licenseInfo.UpdateMsg;
+                    AppsVariables.Custom_Message = this.licenseInfo.CustomMsg;
                     this.mnuAlertPanel.Visibility = Visibility.Hidden;
                     this.btnCustomAlert.Visibility = Visibility.Hidden;
                     this.btnUpdateAlert.Visibility = Visibility.Hidden;
@@ -883,7 +883,7 @@ namespace ObsaTra
         /// Restores the controls and closes the progress dialog. It then closes every other window
         /// but the new proDialog, including an open summary, before opening a new FileStatsDialog.
         /// </summary>
-        private void EndProgressAsync()
+        private void EndProgress()
         {
             BtnStartOnStopOff();
             HideProgressBar();
@@ -990,7 +990,7 @@ namespace ObsaTra
 
         /// <summary>
         /// Processes the files one after another on a pool thread. Each file is awaited before the
-        /// next because the readers share fields such as EmailsFetched, EmailsHolder and
+        /// next because the readers share fields such as EmailsFetched, TextHolder and
         /// CurrentFilePath, as well as fixed temp file names. stopProcess is checked between files.
         /// Whether the loop finishes or is stopped, the UI is restored on the dispatcher and the
         /// summary opens.
@@ -1011,7 +1011,7 @@ namespace ObsaTra
                         IsProcessing = false;
                         btnFilterMenu.IsEnabled = true;
                         btnClearFiles.IsEnabled = true;
-                        this.EndProgressAsync();
+                        this.EndProgress();
                         proDialog.pbStatus.Visibility = Visibility.Collapsed;
                         proDialog.Title = "Task Completed";
                         proDialog.lblProStatus.Text = $"Word counting task completed.";
@@ -1048,14 +1048,14 @@ namespace ObsaTra
             }
         }
 
-        private async Task AccessTheSenderAsync(PauseOrCancelToken ct, List<FileDetail> Extractors)
+        private async Task AccessTheSenderAsync(PauseOrCancelToken ct, List<FileDetail> files)
         {
-            await Task.WhenAll(Extractors.Select(ks => SendAndUpdateAsyncFiles(ks, ct)).ToList());
+            await Task.WhenAll(files.Select(fd => SendAndUpdateAsyncFiles(fd, ct)).ToList());
         }
 
-        private async Task SendAndUpdateAsyncFiles(FileDetail ks, PauseOrCancelToken ct)
+        private async Task SendAndUpdateAsyncFiles(FileDetail fd, PauseOrCancelToken ct)
         {
-            await this.ReadFileContent(ks, ct);
+            await this.ReadFileContent(fd, ct);
         }
 
         /// <summary>
@@ -1091,7 +1091,7 @@ namespace ObsaTra
         /// Removes only the ASCII space, so tabs and line breaks still count. For "a b\tc\r\n" the
         /// full length is 7 and this returns 6.
         /// </summary>
-        int CountCharacter(string input)
+        int CountCharactersWithoutSpaces(string input)
         {
             return input.Replace(" ", "").Length;
         }
@@ -1227,7 +1227,7 @@ namespace ObsaTra
             using (ZipArchive archive = ZipFile.OpenRead(filepath))
             {
                 var entries = archive.Entries;
-                EmailsHolder.Clear();
+                TextHolder.Clear();
                 foreach (var entry in entries)
                 {
                     await ct.PauseIfRequested();
@@ -1237,12 +1237,12 @@ namespace ObsaTra
                     {
                         using (var reader = new StreamReader(stream))
                         {
-                            EmailsHolder.Add(reader.ReadToEnd());
+                            TextHolder.Add(reader.ReadToEnd());
                         }
                     }
                 }
                 EmailsFetched.Clear();
-                await this.UpdateList("Completed.", string.Join(" ", EmailsHolder), fd, ct, EmailsFetched);
+                await this.UpdateList("Completed.", string.Join(" ", TextHolder), fd, ct, EmailsFetched);
 
             }
 
@@ -1376,9 +1376,9 @@ namespace ObsaTra
                     var workSheets = getSheets(reader);
                     int sheetCount = workSheets.Count;
 
-                    // EmailsHolder is an instance field used here as the row buffer, cleared for
+                    // TextHolder is an instance field used here as the row buffer, cleared for
                     // each file.
-                    EmailsHolder.Clear();
+                    TextHolder.Clear();
                     foreach (DataTable table in workSheets)
                     {
                         // A stop is honoured between sheets and rows. Whatever text was gathered
@@ -1396,10 +1396,10 @@ namespace ObsaTra
                             {
                                 continue;
                             }
-                            EmailsHolder.Add(text1);
+                            TextHolder.Add(text1);
                         }
                     }
-                    string text = string.Join(" ", EmailsHolder);
+                    string text = string.Join(" ", TextHolder);
                     await this.UpdateList("Completed.", text, fd, ct);
                 }
             }
@@ -1649,7 +1649,7 @@ namespace ObsaTra
                 // CharCount is the count without spaces and CharsCount below is the full length.
                 // The grid shows CharCount under "Chars (no spaces)" and CharsCount under "Chars",
                 // so each name must stay paired with its helper.
-                fd.CharCount = CountCharacter(text);
+                fd.CharCount = CountCharactersWithoutSpaces(text);
                 fd.Count = CountWords(text);
                 // Text made only of line breaks, such as "\r\n", has CharCount 2 but no words. It
                 // is billed as one word rather than zero.
@@ -1731,7 +1731,7 @@ namespace ObsaTra
         /// re-enables the controls. The counter then restarts at 1, so every third double-click
         /// after that does it again.
         /// </summary>
-        private void Test_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        private void Status_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             if (this.resetApp > 2)
             {
