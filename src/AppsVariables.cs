@@ -30,6 +30,6 @@ namespace ObsaTra
         /// <summary>
         /// Extensions that "Skip Unsupported Files" leaves out, filled by LoadRestrictedFormats.
         /// </summary>
-        public static List<string> lstRestricted1 = new List<string>();
+        public static List<string> lstRestricted = new List<string>();
     }
 }

@@ -201,56 +201,56 @@ namespace ObsaTra
         /// </summary>
         private void LoadRestrictedFormats()
         {
-            AppsVariables.lstRestricted1.Add(".woff");
-            AppsVariables.lstRestricted1.Add(".woff2");
-            AppsVariables.lstRestricted1.Add(".ttf");
-            AppsVariables.lstRestricted1.Add(".eot");
-            AppsVariables.lstRestricted1.Add(".webp");
+            AppsVariables.lstRestricted.Add(".woff");
+            AppsVariables.lstRestricted.Add(".woff2");
+            AppsVariables.lstRestricted.Add(".ttf");
+            AppsVariables.lstRestricted.Add(".eot");
+            AppsVariables.lstRestricted.Add(".webp");
 
-            AppsVariables.lstRestricted1.Add(".zip");
-            AppsVariables.lstRestricted1.Add(".7zip");
-            AppsVariables.lstRestricted1.Add(".rar");
-            AppsVariables.lstRestricted1.Add(".exe");
-            AppsVariables.lstRestricted1.Add(".dll");
+            AppsVariables.lstRestricted.Add(".zip");
+            AppsVariables.lstRestricted.Add(".7zip");
+            AppsVariables.lstRestricted.Add(".rar");
+            AppsVariables.lstRestricted.Add(".exe");
+            AppsVariables.lstRestricted.Add(".dll");
 
-            AppsVariables.lstRestricted1.Add(".png");
-            AppsVariables.lstRestricted1.Add(".bmp");
-            AppsVariables.lstRestricted1.Add(".ico");
-            AppsVariables.lstRestricted1.Add(".jpg");
-            AppsVariables.lstRestricted1.Add(".gif");
-            AppsVariables.lstRestricted1.Add(".jpeg");
-            AppsVariables.lstRestricted1.Add(".svg");
-            AppsVariables.lstRestricted1.Add(".tiff");
-            AppsVariables.lstRestricted1.Add(".tif");
-            AppsVariables.lstRestricted1.Add(".apng");
+            AppsVariables.lstRestricted.Add(".png");
+            AppsVariables.lstRestricted.Add(".bmp");
+            AppsVariables.lstRestricted.Add(".ico");
+            AppsVariables.lstRestricted.Add(".jpg");
+            AppsVariables.lstRestricted.Add(".gif");
+            AppsVariables.lstRestricted.Add(".jpeg");
+            AppsVariables.lstRestricted.Add(".svg");
+            AppsVariables.lstRestricted.Add(".tiff");
+            AppsVariables.lstRestricted.Add(".tif");
+            AppsVariables.lstRestricted.Add(".apng");
 
-            AppsVariables.lstRestricted1.Add(".avi");
+            AppsVariables.lstRestricted.Add(".avi");
 
-            AppsVariables.lstRestricted1.Add(".css");
+            AppsVariables.lstRestricted.Add(".css");
 
-            AppsVariables.lstRestricted1.Add(".mp3");
-            AppsVariables.lstRestricted1.Add(".mp4");
-            AppsVariables.lstRestricted1.Add(".mpg");
-            AppsVariables.lstRestricted1.Add(".mov");
-            AppsVariables.lstRestricted1.Add(".mkv");
-            AppsVariables.lstRestricted1.Add(".wav");
-            AppsVariables.lstRestricted1.Add(".mpeg");
-            AppsVariables.lstRestricted1.Add(".wma");
-            AppsVariables.lstRestricted1.Add(".flv");
+            AppsVariables.lstRestricted.Add(".mp3");
+            AppsVariables.lstRestricted.Add(".mp4");
+            AppsVariables.lstRestricted.Add(".mpg");
+            AppsVariables.lstRestricted.Add(".mov");
+            AppsVariables.lstRestricted.Add(".mkv");
+            AppsVariables.lstRestricted.Add(".wav");
+            AppsVariables.lstRestricted.Add(".mpeg");
+            AppsVariables.lstRestricted.Add(".wma");
+            AppsVariables.lstRestricted.Add(".flv");
 
-            AppsVariables.lstRestricted1.Add(".otf");
-            AppsVariables.lstRestricted1.Add(".msi");
-            AppsVariables.lstRestricted1.Add(".iso");
-            AppsVariables.lstRestricted1.Add(".3gp");
+            AppsVariables.lstRestricted.Add(".otf");
+            AppsVariables.lstRestricted.Add(".msi");
+            AppsVariables.lstRestricted.Add(".iso");
+            AppsVariables.lstRestricted.Add(".3gp");
 
-            AppsVariables.lstRestricted1.Add(".psd");
-            AppsVariables.lstRestricted1.Add(".cdr");
-            AppsVariables.lstRestricted1.Add(".ai");
-            AppsVariables.lstRestricted1.Add(".indd");
-            AppsVariables.lstRestricted1.Add(".idxml");
-            AppsVariables.lstRestricted1.Add(".eps");
-            AppsVariables.lstRestricted1.Add(".ps");
-            AppsVariables.lstRestricted1.Add(".xcf");
+            AppsVariables.lstRestricted.Add(".psd");
+            AppsVariables.lstRestricted.Add(".cdr");
+            AppsVariables.lstRestricted.Add(".ai");
+            AppsVariables.lstRestricted.Add(".indd");
+            AppsVariables.lstRestricted.Add(".idxml");
+            AppsVariables.lstRestricted.Add(".eps");
+            AppsVariables.lstRestricted.Add(".ps");
+            AppsVariables.lstRestricted.Add(".xcf");
         }
 
         public Response<object> licenseResponse { get; set; }
@@ -266,10 +266,10 @@ namespace ObsaTra
         private async Task AppVerification()
         {
             this.licenseResponse = null;
-            var lId = Properties.Settings.Default.MachineId;
-            if (string.IsNullOrEmpty(lId))
+            var machineId = Properties.Settings.Default.MachineId;
+            if (string.IsNullOrEmpty(machineId))
             {
-                lId = HardwareInfo.GenerateUID(AppsVariables.App_Code);
+                machineId = HardwareInfo.GenerateUID(AppsVariables.App_Code);
             }
             var CustLogin = new Json
             {
@@ -277,7 +277,7 @@ namespace ObsaTra
                 AppId = AppsVariables.App_Id,
                 AppCode = AppsVariables.App_Code,
                 AppName = AppsVariables.App_Name,
-                MachineId = lId,
+                MachineId = machineId,
                 AppRelease = AppsVariables.App_Revision,
                 Email = Properties.Settings.Default.UserEmail
             };
@@ -572,9 +572,9 @@ namespace ObsaTra
         /// part between the first and second '@'. Names of zip entries get " » entry" appended.
         /// Each call uses up one serial number.
         /// </summary>
-        private EmailDetail StringToEmail(string pf)
+        private EmailDetail StringToEmail(string email)
         {
-            var eAdrs = pf.Split('@');
+            var parts = email.Split('@');
             string zip_entry = "";
             if (!string.IsNullOrEmpty(ZipEntry))
             {
@@ -583,15 +583,15 @@ namespace ObsaTra
             return new EmailDetail
             {
                 SrNo = ctrSno++,
-                EmailId = pf,
+                EmailId = email,
                 SourceFile = Path.GetFileName(CurrentFilePath) + zip_entry,
                 SourcePath = CurrentFilePath,
-                Domain = eAdrs[1].ToLower(),
-                User = eAdrs[0].ToLower()
+                Domain = parts[1].ToLower(),
+                User = parts[0].ToLower()
             };
         }
 
-        private EmailDetail StringToPhone(string pf)
+        private EmailDetail StringToPhone(string phone)
         {
             string zip_entry = "";
             if (!string.IsNullOrEmpty(ZipEntry))
@@ -601,7 +601,7 @@ namespace ObsaTra
             return new EmailDetail
             {
                 SrNo = ctrSno++,
-                EmailId = pf,
+                EmailId = phone,
                 SourceFile = Path.GetFileName(CurrentFilePath) + zip_entry,
                 SourcePath = CurrentFilePath,
                 Domain = "",
@@ -828,10 +828,10 @@ namespace ObsaTra
                 {
                     return;
                 }
-                string[] d = txtPasscodes.Text.Split(',');
-                foreach (string d1 in d)
+                string[] codes = txtPasscodes.Text.Split(',');
+                foreach (string code in codes)
                 {
-                    passcodes.Add(d1);
+                    passcodes.Add(code);
                 }
             }
             catch
@@ -1287,9 +1287,9 @@ namespace ObsaTra
                             // status.
                             workbook = app.Workbooks.Open(filepath, System.Type.Missing, true, System.Type.Missing, pcode, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing);
                         }
-                        catch (Exception ED)
+                        catch (Exception ex)
                         {
-                            msg = ED.Message.ToString();
+                            msg = ex.Message.ToString();
                         }
                         if (workbook != null)
                         {
@@ -1389,14 +1389,14 @@ namespace ObsaTra
                             await ct.PauseIfRequested();
                             ct.CancelIfRequested();
                             if (stopProcess) break;
-                            string text1 = string.Join(" ", row.ItemArray);
+                            string rowText = string.Join(" ", row.ItemArray);
                             // Rows whose cells are all empty or whitespace are skipped, so they
                             // add no joining spaces.
-                            if (text1.Trim().Equals(""))
+                            if (rowText.Trim().Equals(""))
                             {
                                 continue;
                             }
-                            TextHolder.Add(text1);
+                            TextHolder.Add(rowText);
                         }
                     }
                     string text = string.Join(" ", TextHolder);
@@ -1481,9 +1481,9 @@ namespace ObsaTra
                             // failure message is kept for the error status.
                             doc = app.Documents.Open(filepath, false, true, false, pcode);
                         }
-                        catch (Exception RT)
+                        catch (Exception ex)
                         {
-                            msg = RT.Message.ToString();
+                            msg = ex.Message.ToString();
                         }
                         if (doc != null)
                         {
@@ -1945,16 +1945,16 @@ namespace ObsaTra
             });
         }
 
-        private FileDetail StringToFile(string pf)
+        private FileDetail StringToFile(string filePath)
         {
             FileDetail fd = new FileDetail();
             try
             {
                 fd.SrNo = (ctrFolder++).ToString();
-                fd.FileName = Path.GetFileName(pf);
+                fd.FileName = Path.GetFileName(filePath);
                 fd.Status = "-";
-                fd.FilePath = pf;
-                fd.FileExtension = Path.GetExtension(pf).Replace(".", "");
+                fd.FilePath = filePath;
+                fd.FileExtension = Path.GetExtension(filePath).Replace(".", "");
             }
             catch (Exception ex)
             {
@@ -1997,19 +1997,19 @@ namespace ObsaTra
         /// </summary>
         async Task GetAllFolder(string path, PauseOrCancelToken ct)
         {
-            DirectoryInfo d = new DirectoryInfo(path);
+            DirectoryInfo dir = new DirectoryInfo(path);
             await FetchFilesFromDirectory(SearchOption.TopDirectoryOnly, path, ct);
-            var folders = d.GetDirectories();
-            foreach (var dd in folders)
+            var folders = dir.GetDirectories();
+            foreach (var folder in folders)
             {
                 await ct.PauseIfRequested();
                 ct.CancelIfRequested();
                 if (stopProcess) break;
-                if (!dd.FullName.Contains("$"))
+                if (!folder.FullName.Contains("$"))
                 {
                     try
                     {
-                        await GetAllFolder(dd.FullName, ct);
+                        await GetAllFolder(folder.FullName, ct);
                     }
                     catch
                     {
@@ -2028,7 +2028,7 @@ namespace ObsaTra
         /// lists only the top folder; any other name walks subfolders too. Afterwards the controls
         /// are restored, and with Auto Start, counting begins.
         /// </summary>
-        private async void AddFilesFromFolder(string cb)
+        private async void AddFilesFromFolder(string callerName)
         {
             IsProcessing = true;
             this.stopProcess = false;
@@ -2061,7 +2061,7 @@ namespace ObsaTra
             }
             cts = new PauseOrCancelTokenSource();
             SearchOption so = System.IO.SearchOption.AllDirectories;
-            if (cb.Contains("Native"))
+            if (callerName.Contains("Native"))
             {
                 so = System.IO.SearchOption.TopDirectoryOnly;
                 await FetchFilesFromDirectory(so, dialog.FileName, cts.Token);
@@ -2119,7 +2119,7 @@ namespace ObsaTra
                     string filepath1 = filepath;
                     // Extension tests here are case-sensitive, so ".PDF" does not match case 6.
                     // Only case 9 with Skip Unsupported Files compares in lower case, against
-                    // lstRestricted1.
+                    // lstRestricted.
                     switch (Properties.Settings.Default.InitialFileTypes)
                     {
                         case 0:
@@ -2178,7 +2178,7 @@ namespace ObsaTra
                             files = Directory.EnumerateFiles(filepath1, "*.*", so);
                             if (auto_filter)
                             {
-                                files = files.Where(t => !AppsVariables.lstRestricted1.Any(d => t.ToLower().EndsWith(d.ToLower()))).ToList();
+                                files = files.Where(t => !AppsVariables.lstRestricted.Any(d => t.ToLower().EndsWith(d.ToLower()))).ToList();
                             }
                             break;
 
@@ -2743,9 +2743,9 @@ namespace ObsaTra
                     }
                 }
             }
-            catch (Exception RT)
+            catch (Exception ex)
             {
-                System.Windows.MessageBox.Show("Refresh Filter : " + RT.ToString());
+                System.Windows.MessageBox.Show("Refresh Filter : " + ex.ToString());
             }
         }
 
@@ -3449,15 +3449,15 @@ namespace ObsaTra
         /// </summary>
         internal static void ShowSnackBar(string title, string msg)
         {
-            ProgressDialog proDialog1 = new ProgressDialog()
+            ProgressDialog snackBar = new ProgressDialog()
             {
                 WindowStartupLocation = WindowStartupLocation.CenterOwner,
                 Owner = Application.Current.MainWindow
             };
-            proDialog1.pbStatus.Visibility = Visibility.Collapsed;
-            proDialog1.Title = title;
-            proDialog1.lblProStatus.Text = msg;
-            proDialog1.Show();
+            snackBar.pbStatus.Visibility = Visibility.Collapsed;
+            snackBar.Title = title;
+            snackBar.lblProStatus.Text = msg;
+            snackBar.Show();
             Task.Factory.StartNew(() =>
             {
                 for (int i = 1; i <= 50; i++)
@@ -3473,10 +3473,10 @@ namespace ObsaTra
                         System.Threading.Thread.Sleep(Convert.ToInt32(di));
                     }
                 }
-                proDialog1.Dispatcher.Invoke(new Action(() =>
+                snackBar.Dispatcher.Invoke(new Action(() =>
                 {
-                    proDialog1.Close();
-                    proDialog1 = null;
+                    snackBar.Close();
+                    snackBar = null;
                 }));
             });
         }
