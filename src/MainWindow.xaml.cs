@@ -738,7 +738,6 @@ namespace ObsaTra
             {
                 return false;
             }
-            if (string.IsNullOrEmpty(pattern)) return false;
             if (pattern.Equals("Select 'Custom (User Defined RegEx)' from above dropdown list to enter your own regex to fetch data.."))
             {
                 return false;
@@ -784,7 +783,7 @@ namespace ObsaTra
         private void StartProgress()
         {
             Properties.Settings.Default.DefaultUnit = cmbDefaultUnit.Text;
-            Properties.Settings.Default.UnitRate = (double)txtUnitRate.Value.Value;
+            Properties.Settings.Default.UnitRate = txtUnitRate.Value.Value;
             Properties.Settings.Default.CurrencySymbol = cmbSymbol.Text;
             Properties.Settings.Default.Save();
 
@@ -1014,7 +1013,7 @@ namespace ObsaTra
                         this.EndProgress();
                         proDialog.pbStatus.Visibility = Visibility.Collapsed;
                         proDialog.Title = "Task Completed";
-                        proDialog.lblProStatus.Text = $"Word counting task completed.";
+                        proDialog.lblProStatus.Text = "Word counting task completed.";
                         proDialog.Visibility = Visibility.Visible;
                         cts = null;
                         // The "Task Completed" notice is hidden after 100 random sleeps of 0–49 ms
@@ -1023,16 +1022,13 @@ namespace ObsaTra
                         {
                             for (int i = 1; i <= 100; i++)
                             {
-                                if (i > 50 || i < 75)
+                                Random rnd = new Random();
+                                int delay = rnd.Next(0, 50);
+                                if (delay < 10)
                                 {
-                                    Random rnd = new Random();
-                                    string di = rnd.Next(0, 50).ToString("D2");
-                                    if (di.StartsWith("0"))
-                                    {
-                                        di = rnd.Next(0, 50).ToString("D2");
-                                    }
-                                    System.Threading.Thread.Sleep(Convert.ToInt32(di));
-                                }                                
+                                    delay = rnd.Next(0, 50);
+                                }
+                                System.Threading.Thread.Sleep(delay);
                             }
                             this.Dispatcher.Invoke(new Action(() =>
                             {
@@ -1042,9 +1038,8 @@ namespace ObsaTra
                     });
                 }).ConfigureAwait(false);
             }
-            catch (Exception err)
+            catch (Exception)
             {
-                err.ToString();
             }
         }
 
@@ -1121,7 +1116,7 @@ namespace ObsaTra
                 // Marks the file "Counting..." with zero counts before reading starts; the final
                 // status replaces it.
                 await this.UpdateList("Counting...", "0", fd, ct, EmailsFetched);
-                string filePath = fd.FilePath.ToString();
+                string filePath = fd.FilePath;
                 CurrentFilePath = filePath;
 
                 if (filePath.EndsWith(".doc") || filePath.EndsWith(".docx") || filePath.EndsWith(".docm") || filePath.EndsWith(".dot") || filePath.EndsWith(".dotx") || filePath.EndsWith(".dotm"))
@@ -1135,7 +1130,7 @@ namespace ObsaTra
                     }
                     catch (Exception ex)
                     {
-                        string msg = ex.Message.ToString();
+                        string msg = ex.Message;
                         // The fallback is chosen by exact exception message text. The
                         // cloud-provider message sends the file to Word automation without trying
                         // passwords.
@@ -1172,7 +1167,7 @@ namespace ObsaTra
                     }
                     catch (Exception ex)
                     {
-                        string msg = ex.Message.ToString();
+                        string msg = ex.Message;
                         // "Invalid file signature" means ExcelDataReader could not read the
                         // format. Excel itself then opens the file and saves a copy the reader can
                         // read.
@@ -1215,7 +1210,7 @@ namespace ObsaTra
             }
             catch (Exception ex)
             {
-                string text = "Error : " + ex.Message.ToString();
+                string text = "Error : " + ex.Message;
                 EmailsFetched.Clear();
                 await this.UpdateList(text, "", fd, ct, EmailsFetched);
             }
@@ -1289,7 +1284,7 @@ namespace ObsaTra
                         }
                         catch (Exception ex)
                         {
-                            msg = ex.Message.ToString();
+                            msg = ex.Message;
                         }
                         if (workbook != null)
                         {
@@ -1318,7 +1313,7 @@ namespace ObsaTra
             }
             catch (Exception ex)
             {
-                msg = "Error : " + ex.Message.ToString();
+                msg = "Error : " + ex.Message;
                 EmailsFetched.Clear();
                 await this.UpdateList(msg, "", fd, ct, EmailsFetched);
 
@@ -1374,7 +1369,6 @@ namespace ObsaTra
                 using (var reader = ExcelReaderFactory.CreateReader(stream))
                 {
                     var workSheets = getSheets(reader);
-                    int sheetCount = workSheets.Count;
 
                     // TextHolder is an instance field used here as the row buffer, cleared for
                     // each file.
@@ -1411,16 +1405,13 @@ namespace ObsaTra
         /// </summary>
         private async Task GetDataFromPDF(string filePath, FileDetail fd, PauseOrCancelToken ct)
         {
-            string docPathWord5 = filePath;
             ParsingOptions po = new ParsingOptions()
             {
                 Passwords = passcodes
             };
-            using (PdfDocument document = PdfDocument.Open(docPathWord5, po))
+            using (PdfDocument document = PdfDocument.Open(filePath, po))
             {
                 string text = " ";
-                int numPages = document.NumberOfPages;
-                int ctrPage = 0;
                 foreach (UglyToad.PdfPig.Content.Page page in document.GetPages())
                 {
                     await ct.PauseIfRequested();
@@ -1428,7 +1419,6 @@ namespace ObsaTra
                     // After a stop, the pages read so far are still counted and the file is marked
                     // "Completed.".
                     if (stopProcess) break;
-                    ctrPage++;
                     text += page.Text;
                 }
                 await this.UpdateList("Completed.", text, fd, ct);
@@ -1483,7 +1473,7 @@ namespace ObsaTra
                         }
                         catch (Exception ex)
                         {
-                            msg = ex.Message.ToString();
+                            msg = ex.Message;
                         }
                         if (doc != null)
                         {
@@ -1511,7 +1501,7 @@ namespace ObsaTra
             }
             catch (Exception ex)
             {
-                msg = "Error : " + ex.Message.ToString();
+                msg = "Error : " + ex.Message;
                 EmailsFetched.Clear();
                 await this.UpdateList(msg, "", fd, ct, EmailsFetched);
             }
@@ -1593,7 +1583,7 @@ namespace ObsaTra
                 return;
             }
             Properties.Settings.Default.DefaultUnit = cmbDefaultUnit.Text;
-            Properties.Settings.Default.UnitRate = (double)txtUnitRate.Value.Value;
+            Properties.Settings.Default.UnitRate = txtUnitRate.Value.Value;
             Properties.Settings.Default.CurrencySymbol = cmbSymbol.Text;
             Properties.Settings.Default.Save();
             await Task.Run(async () =>
@@ -1701,7 +1691,7 @@ namespace ObsaTra
                 // "Error". The readers must keep these status forms or the "x of y" figure stalls;
                 // "Counting..." and "-" are not counted.
                 int ctr = FileList.Count(F => F.Status.Equals("Completed.")) + FileList.Count(F => F.Status.Contains("Error"));
-                proDialog.Title = $"Processing...";
+                proDialog.Title = "Processing...";
                 proDialog.lblProStatus.Text = $"Status : {ctr} of {FileList.Count} files have been processed.";
 
                 lblStatusInPb.Text = proDialog.lblProStatus.Text;
@@ -1869,9 +1859,8 @@ namespace ObsaTra
             {
                 await AddFilesManually(paths, cts.Token);
             }
-            catch (OperationCanceledException err)
+            catch (OperationCanceledException)
             {
-                err.ToString();
             }
             Application.Current.MainWindow.Activate();
         }
@@ -1907,7 +1896,7 @@ namespace ObsaTra
                         }
                         catch (Exception ex)
                         {
-                            fd.Status = "Error : " + ex.Message.ToString();
+                            fd.Status = "Error : " + ex.Message;
                         }
                         FileList.Add(fd);
                         FilesHolder.Add(fd);
@@ -1958,7 +1947,7 @@ namespace ObsaTra
             }
             catch (Exception ex)
             {
-                fd.Status = "Error : " + ex.Message.ToString();
+                fd.Status = "Error : " + ex.Message;
             }
             return fd;
         }
@@ -2074,9 +2063,8 @@ namespace ObsaTra
                     MainWindow.OpenProDialog = false;
                     await SendAndUpdateAsyncFolders(dialog.FileName, cts.Token);
                 }
-                catch (OperationCanceledException err)
+                catch (OperationCanceledException)
                 {
-                    err.ToString();
                 }
             }
             btnClearFilesMenu.IsEnabled = true;
@@ -2116,14 +2104,13 @@ namespace ObsaTra
                 ctrFolder = FileList.Count() + 1;
                 try
                 {
-                    string filepath1 = filepath;
                     // Extension tests here are case-sensitive, so ".PDF" does not match case 6.
                     // Only case 9 with Skip Unsupported Files compares in lower case, against
                     // lstRestricted.
                     switch (Properties.Settings.Default.InitialFileTypes)
                     {
                         case 0:
-                            files = Directory.EnumerateFiles(filepath1, "*.*", so).Where(s =>
+                            files = Directory.EnumerateFiles(filepath, "*.*", so).Where(s =>
                                s.EndsWith(".doc") || s.EndsWith(".dot") || s.EndsWith(".dotm") || s.EndsWith(".docm") ||
                                s.EndsWith(".pdf") || s.EndsWith(".docx") || s.EndsWith(".rtf") ||
                                 s.EndsWith(".txt") || s.EndsWith(".csv") || s.EndsWith(".log") || s.EndsWith(".sql") || s.EndsWith(".xml") ||
@@ -2132,50 +2119,50 @@ namespace ObsaTra
                             break;
 
                         case 1:
-                            files = Directory.EnumerateFiles(filepath1, "*.*", so).Where(s =>
+                            files = Directory.EnumerateFiles(filepath, "*.*", so).Where(s =>
                                        s.EndsWith(".dotm") || s.EndsWith(".docm") || s.EndsWith(".docx")
                                     );
                             break;
 
                         case 2:
-                            files = Directory.EnumerateFiles(filepath1, "*.*", so).Where(s =>
+                            files = Directory.EnumerateFiles(filepath, "*.*", so).Where(s =>
                                 s.EndsWith(".doc") || s.EndsWith(".dot")
                                 );
                             break;
                         case 3:
-                            files = Directory.EnumerateFiles(filepath1, "*.*", so).Where(s =>
+                            files = Directory.EnumerateFiles(filepath, "*.*", so).Where(s =>
                                        s.EndsWith(".rtf")
                                     );
                             break;
                         case 4:
-                            files = Directory.EnumerateFiles(filepath1, "*.*", so).Where(s =>
+                            files = Directory.EnumerateFiles(filepath, "*.*", so).Where(s =>
                                         s.EndsWith(".csv")
                                     );
                             break;
 
                         case 5:
-                            files = Directory.EnumerateFiles(filepath1, "*.*", so).Where(s =>
+                            files = Directory.EnumerateFiles(filepath, "*.*", so).Where(s =>
                                        s.EndsWith(".txt")
                                     );
                             break;
                         case 6:
-                            files = Directory.EnumerateFiles(filepath1, "*.*", so).Where(s =>
+                            files = Directory.EnumerateFiles(filepath, "*.*", so).Where(s =>
                                        s.EndsWith(".pdf")
                                     );
                             break;
                         case 7:
-                            files = Directory.EnumerateFiles(filepath1, "*.*", so).Where(s =>
+                            files = Directory.EnumerateFiles(filepath, "*.*", so).Where(s =>
                                        s.EndsWith(".xlsx") || s.EndsWith(".xlsm") || s.EndsWith(".xlsb") || s.EndsWith(".xltx")
                                     );
                             break;
                         case 8:
-                            files = Directory.EnumerateFiles(filepath1, "*.*", so).Where(s =>
+                            files = Directory.EnumerateFiles(filepath, "*.*", so).Where(s =>
                                       s.EndsWith(".xls") || s.EndsWith(".xlt")
                                     );
                             break;
 
                         case 9:
-                            files = Directory.EnumerateFiles(filepath1, "*.*", so);
+                            files = Directory.EnumerateFiles(filepath, "*.*", so);
                             if (auto_filter)
                             {
                                 files = files.Where(t => !AppsVariables.lstRestricted.Any(d => t.ToLower().EndsWith(d.ToLower()))).ToList();
@@ -2197,7 +2184,7 @@ namespace ObsaTra
                     // like "~$name.docx".
                     files = files.Where(F => !F.Contains("~$"));
                     List<FileDetail> list = files.ToList().ConvertAll(StringToFile);
-                    FileList.AddRange(list.ToList());
+                    FileList.AddRange(list);
 
                     // Keeps the first entry for each path. This makes FileList a new list object,
                     // so ItemsSource and FileView are rebound to it right after.
@@ -2384,7 +2371,7 @@ namespace ObsaTra
             Properties.Settings.Default.InitialFileTypes = cmbFileFilter.SelectedIndex;
             Properties.Settings.Default.CustomLine = Convert.ToInt32(txtCustomLine.Text);
             Properties.Settings.Default.CustomPage = Convert.ToInt32(txtCustomPage.Text);
-            Properties.Settings.Default.UnitRate = (double)txtUnitRate.Value.Value;
+            Properties.Settings.Default.UnitRate = txtUnitRate.Value.Value;
             Properties.Settings.Default.CustomUnit = cmbCustomUnit.Text;
             Properties.Settings.Default.DefaultUnit = cmbDefaultUnit.Text;
             Properties.Settings.Default.CurrencySymbol = cmbSymbol.Text;
@@ -2423,9 +2410,9 @@ namespace ObsaTra
             txtCustomLine.Text = Properties.Settings.Default.CustomLine.ToString();
             txtCustomPage.Text = Properties.Settings.Default.CustomPage.ToString();
             txtUnitRate.Value = Properties.Settings.Default.UnitRate;
-            cmbCustomUnit.Text = Properties.Settings.Default.CustomUnit.ToString();
-            cmbDefaultUnit.Text = Properties.Settings.Default.DefaultUnit.ToString();
-            cmbSymbol.Text = Properties.Settings.Default.CurrencySymbol.ToString();
+            cmbCustomUnit.Text = Properties.Settings.Default.CustomUnit;
+            cmbDefaultUnit.Text = Properties.Settings.Default.DefaultUnit;
+            cmbSymbol.Text = Properties.Settings.Default.CurrencySymbol;
             ChkAutoStart.IsChecked = Properties.Settings.Default.AutoStart;
             ChkOverwriteFileList.IsChecked = Properties.Settings.Default.OverwriteFiles;
             ChkAutoFilterFiles.IsChecked = Properties.Settings.Default.AutoFilter;
@@ -2533,7 +2520,7 @@ namespace ObsaTra
             }
             catch (Exception ex)
             {
-                Fun.Alert("Saving Result ...", "Error : " + ex.Message.ToString(), "OK").ShowDialog();
+                Fun.Alert("Saving Result ...", "Error : " + ex.Message, "OK").ShowDialog();
                 return false;
             }
             return true;
@@ -2562,7 +2549,7 @@ namespace ObsaTra
             }
             catch (Exception ex)
             {
-                Fun.Alert("Saving Result ...", "Error : " + ex.Message.ToString(), "OK").ShowDialog();
+                Fun.Alert("Saving Result ...", "Error : " + ex.Message, "OK").ShowDialog();
                 return false;
             }
             return true;
@@ -3110,7 +3097,7 @@ namespace ObsaTra
             lstFileList.ItemsSource = FileList;
             FileView = CollectionViewSource.GetDefaultView(FileList);
             FileView.Refresh();
-            lstFileList.ScrollIntoView(lstFileList.SelectedItems[0] as FileDetail);
+            lstFileList.ScrollIntoView(lstFileList.SelectedItems[0]);
         }
 
         private void MoveFileListItemsDown()
@@ -3138,7 +3125,7 @@ namespace ObsaTra
             lstFileList.ItemsSource = FileList;
             FileView = CollectionViewSource.GetDefaultView(FileList);
             FileView.Refresh();
-            lstFileList.ScrollIntoView(lstFileList.SelectedItems[lstFileList.SelectedItems.Count - 1] as FileDetail);
+            lstFileList.ScrollIntoView(lstFileList.SelectedItems[lstFileList.SelectedItems.Count - 1]);
         }
 
         /// <summary>
@@ -3161,7 +3148,7 @@ namespace ObsaTra
             }
             FileList.InsertRange(0, selected);
             FileView.Refresh();
-            lstFileList.ScrollIntoView(lstFileList.SelectedItems[0] as FileDetail);
+            lstFileList.ScrollIntoView(lstFileList.SelectedItems[0]);
         }
 
         private void MoveFileListItemsBottom()
@@ -3179,7 +3166,7 @@ namespace ObsaTra
             }
             FileList.AddRange(selected);
             FileView.Refresh();
-            lstFileList.ScrollIntoView(lstFileList.SelectedItems[lstFileList.SelectedItems.Count - 1] as FileDetail);
+            lstFileList.ScrollIntoView(lstFileList.SelectedItems[lstFileList.SelectedItems.Count - 1]);
         }
 
         private void menuItemUpTop_Click(object sender, RoutedEventArgs e)
@@ -3261,7 +3248,7 @@ namespace ObsaTra
         private void btnShowSummary_Click(object sender, RoutedEventArgs e)
         {
             Properties.Settings.Default.DefaultUnit = cmbDefaultUnit.Text;
-            Properties.Settings.Default.UnitRate = (double)txtUnitRate.Value.Value;
+            Properties.Settings.Default.UnitRate = txtUnitRate.Value.Value;
             Properties.Settings.Default.CurrencySymbol = cmbSymbol.Text;
             Properties.Settings.Default.Save();
             foreach (Window win in Application.Current.Windows)
@@ -3462,16 +3449,13 @@ namespace ObsaTra
             {
                 for (int i = 1; i <= 50; i++)
                 {
-                    if (i > 20 || i < 50)
+                    Random rnd = new Random();
+                    int delay = rnd.Next(0, 50);
+                    if (delay < 10)
                     {
-                        Random rnd = new Random();
-                        string di = rnd.Next(0, 50).ToString("D2");
-                        if (di.StartsWith("0"))
-                        {
-                            di = rnd.Next(0, 50).ToString("D2");
-                        }
-                        System.Threading.Thread.Sleep(Convert.ToInt32(di));
+                        delay = rnd.Next(0, 50);
                     }
+                    System.Threading.Thread.Sleep(delay);
                 }
                 snackBar.Dispatcher.Invoke(new Action(() =>
                 {
